@@ -14,7 +14,7 @@ public class jialu : ObjBase
     void Start()
     {
         // At 99% of "show", Show2 runs to aim and fire.
-        animator.GotoAnimtion("show", 0, 0.15f, Animancer.FadeMode.FromStart, null, null, events: new List<Animancer.AnimancerEvent>() { new Animancer.AnimancerEvent(0.99f, () => {
+        animator.GotoAnimtion("show", 0, 0.15f, Animancer.FadeMode.FromStart, null, null, AppendAction: new List<Animancer.AnimancerEvent>() { new Animancer.AnimancerEvent(0.99f, () => {
 
             Show2();
         })}, false);
@@ -29,7 +29,7 @@ public class jialu : ObjBase
     {
         if (begin)
         {
-            animator.GotoAnimtion("show", 0, 0.15f, Animancer.FadeMode.FromStart, null, null, events: new List<Animancer.AnimancerEvent>() { new Animancer.AnimancerEvent(0.99f, () =>
+            animator.GotoAnimtion("show", 0, 0.15f, Animancer.FadeMode.FromStart, null, null, AppendAction: new List<Animancer.AnimancerEvent>() { new Animancer.AnimancerEvent(0.99f, () =>
             {
                 Show2();
             })}, false);
@@ -64,7 +64,7 @@ public class jialu : ObjBase
            animator.GotoAnimtion("back", 0, 0.15f, Animancer.FadeMode.FromStart, () =>
            {
                GameCenter.instance.PutObject(gameObject); 
-           }, null, events:null,true);
+           }, null, AppendAction:null,true);
        });
     }
 }
