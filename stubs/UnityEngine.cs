@@ -16,6 +16,7 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
         public static GameObject Instantiate(GameObject original) => Engine.Clone(original);
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
+        public static T[] FindObjectsOfType<T>() => Engine.All<T>().ToArray();
         public override string ToString() => name;
     }
 
