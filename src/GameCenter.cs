@@ -224,11 +224,11 @@ public class GameCenter:MonoBehaviour
     public void UIFUNCTION_Continue() {
 
         Time.timeScale = 1f;
+        GamePause = false;
     }
     public void UIFUNCTION_Pause() {
         if (!GamePause) {
-            // GamePause is never reset here, so after the first pause this branch no longer runs;
-            // Continue only resets timeScale.
+            // While paused this branch does not run; Continue ends the pause.
             if (Time.timeScale == 0) {
                 Time.timeScale = 1f;
                 GamePause = false;
