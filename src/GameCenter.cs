@@ -184,6 +184,7 @@ public class GameCenter:MonoBehaviour
         SceneManager.LoadScene(string.Format("{0}_{1}", NowLv[0], NextLv));
     }
     public void UIFUNCTION_GotoMenu() {
+        playerinput.Dispose();
         AllTimeAction.Clear();
         SceneManager.LoadScene("Menu");
     }
