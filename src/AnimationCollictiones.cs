@@ -100,7 +100,7 @@ public class AnimationCollictiones : NamedAnimancerComponent
     public void DeleteAnimationLayer(int layer)
     {
         Layers[layer].DestroyStates();
-        if (!NowAnimationName.ContainsKey(layer))
+        if (NowAnimationName.ContainsKey(layer))
         {
             NowAnimationName[layer] = "none";
 
