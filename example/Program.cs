@@ -20,6 +20,7 @@ public static class Program
 
     public static void Start()
     {
+        Engine.Reset();
         Level.Register();
         SceneManager.LoadScene("Level_1");
         Engine.Frame(0);

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original) => Engine.Clone(original);
         public static void Destroy(Object obj, float t = 0) => Engine.Destroy(obj, t);
         public static T[] FindObjectsOfType<T>() => Engine.All<T>().ToArray();
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
@@ -123,7 +122,6 @@ namespace UnityEngine
         public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => a * d;
         public static implicit operator Vector3(Vector2 v) => new(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new(v.x, v.y);
         public override string ToString() => $"({x:0.##}, {y:0.##})";
@@ -144,7 +142,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public override string ToString() => $"({x:0.##}, {y:0.##})";
     }
 

@@ -14,7 +14,6 @@ public abstract class Play
 
     protected Play()
     {
-        Engine.Reset();
         Out(Program.Start);
     }
 
