@@ -41,8 +41,8 @@ namespace SonicBloom.Koreo.Players
     /// <summary>Reads the song's position in samples off its AudioSource.</summary>
     public class AudioSourcePlayer
     {
+        const int SampleRate = 44100;
         public AudioSource source;
-        public int sampleRate = 44100;
-        public int SampleTime => (int)(source.time * sampleRate);
+        public int SampleTime => (int)(source.time * SampleRate);
     }
 }
