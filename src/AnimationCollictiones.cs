@@ -77,14 +77,14 @@ public class AnimationCollictiones : NamedAnimancerComponent
             if (AppendAction != null)
             {
 
-                // The guard looks up "noname_{i}" keys, so appended events are skipped only if an
-                // event with that name already exists.
+                // Each appended event is named "noname_{i}", so replaying the clip does not add it
+                // again.
                 for (int i = 0; i < AppendAction.Count; i++)
                 {
                     string key = string.Format("noname_{0}", i);
                     if (play.Events.IndexOf(key) == -1)
                     {
-                        play.Events.Add(AppendAction[i]);
+                        play.Events.SetName(play.Events.Add(AppendAction[i]), key);
                     }
                 }
             }

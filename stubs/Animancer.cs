@@ -1,6 +1,7 @@
 // Stand-in for Animancer: named clip transitions played on layers. A playing state advances each frame in
 // scaled time, fires its events as their normalized time is passed and OnEnd once at its end, and calls its
-// exit callbacks when another state replaces it on the layer. Not Animancer's code: written from the game's calls.
+// exit callbacks when another state replaces it on the layer. The events belong to the transition, so what
+// is added to them stays for its later plays. Not Animancer's code: written from the game's calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,7 @@ namespace Animancer
     {
         public string Name;
         public float length = 1;
+        internal readonly AnimancerState.Sequence Events = new();
     }
 
     public class AnimancerEvent
@@ -34,12 +36,17 @@ namespace Animancer
         {
             internal readonly List<(AnimancerEvent e, string name)> events = new();
             public Action OnEnd { get; set; }
-            public void Add(AnimancerEvent e) => events.Add((e, null));
+            public int Add(AnimancerEvent e)
+            {
+                events.Add((e, null));
+                return events.Count - 1;
+            }
+            public void SetName(int index, string name) => events[index] = (events[index].e, name);
             public int IndexOf(string name) => events.FindIndex(x => x.name == name);
         }
 
         public readonly ClipTransition Clip;
-        public readonly Sequence Events = new();
+        public Sequence Events => Clip.Events;
         internal Action exit;
         float time;
         bool ended;

@@ -17,17 +17,19 @@ public class ClipAndEffectTests : Play
         Assert.Equal("show", clips.CurrentAnimationName());
 
         int ended = 0, exited = 0, appended = 0;
-        clips.GotoAnimtion("back", End: () => ended++, Exit: () => exited++, AppendAction: new List<AnimancerEvent> { new(0.5f, () => appended++) });
+        var append = new List<AnimancerEvent> { new(0.5f, () => appended++) };
+        clips.GotoAnimtion("back", End: () => ended++, Exit: () => exited++, AppendAction: append);
         Run("wait 0.6");
         Assert.Equal((1, 1, 0), (ended, appended, exited));
         Assert.Equal("back", clips.GetClipName());
         clips.GotoAnimtion("back", End: () => ended++);
         Run("wait 0.6");
         Assert.Equal(1, ended);
-        clips.GotoAnimtion("back", End: () => ended++, Repeat: true);
+        // A replay keeps the clip's appended event once; it does not add it again.
+        clips.GotoAnimtion("back", End: () => ended++, AppendAction: append, Repeat: true);
         Assert.Equal(1, exited);
         Run("wait 0.6");
-        Assert.Equal(2, ended);
+        Assert.Equal((2, 2), (ended, appended));
 
         clips.DeleteAnimationLayer(0);
         Assert.Equal("none", clips.CurrentAnimationName());
