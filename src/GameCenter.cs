@@ -229,7 +229,7 @@ public class GameCenter:MonoBehaviour
     }
     public void UIFUNCTION_Pause() {
         if (!GamePause) {
-            // While paused this branch does not run; Continue ends the pause.
+            // Not paused: a hit-stop at time scale 0 ends, otherwise the game pauses.
             if (Time.timeScale == 0) {
                 Time.timeScale = 1f;
                 GamePause = false;
@@ -240,6 +240,8 @@ public class GameCenter:MonoBehaviour
             }
 
 
+        } else {
+            UIFUNCTION_Continue();
         }
     }
     public void AddScore(int score) {

@@ -13,9 +13,11 @@ public class GameCenterTests : Play
         Run("wait 1\ntap escape");
         Assert.Equal(0, Time.timeScale);
         float paused = Time.time;
-        Run("wait 1\ntap escape");
+        Run("wait 1");
         Assert.Equal(paused, Time.time);
-        Run("click Continue\nwait 0.1");
+        Run("tap escape\nwait 0.1");
+        Assert.Equal(1, Time.timeScale);
+        Run("tap escape\nclick Continue\nwait 0.1");
         Assert.Equal(1, Time.timeScale);
         Center.Lagframe(0.05f, 0);
         Run("wait 0.1");
