@@ -119,6 +119,16 @@ public class 召唤器:ObjBase
     }
     private void Update()
     {
+        // Counts the lead-in down and starts the song once it is over.
+        if (leadInTimeLeft > 0)
+        {
+            leadInTimeLeft -= Time.deltaTime;
+        }
+        if (timeLeftToPlay > 0 && (timeLeftToPlay -= Time.deltaTime) <= 0)
+        {
+            audioCom.time = -timeLeftToPlay;
+            audioCom.Play();
+        }
         if (GameCenter.instance&&GameCenter.instance.Player.Alive())
         {
             SpawnLight();

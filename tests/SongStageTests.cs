@@ -24,6 +24,11 @@ public class SongStageTests : Play
         Run("wait 8.1");
         Assert.False(Center.召唤器.noOver);
         Assert.All(Obstacles, o => Assert.True(o.transform.position.x < -10));
+
+        // A lead-in set in the inspector holds the song back for that long.
+        Engine.BuildScene += name => Object.FindObjectsOfType<召唤器>()[0].leadInTime = 1;
+        Assert.DoesNotContain("Music plays", Run("click GameRestart\nwait 0.9"));
+        Assert.Contains("[music] Music plays from 0", Run("wait 0.2"));
     }
 
     [Theory]
