@@ -245,13 +245,11 @@ public class GameCenter:MonoBehaviour
         }
     }
     public void AddScore(int score) {
-        UI_分数.gameObject.SetActive(true);
         Score = score;
-        // UI_分数 is already used on the line before this lookup, so the lookup only helps if the
-        // field was assigned.
         if (UI_分数 == null) {
             UI_分数 = UI_All["分数"].GetComponent<TMP_Text>();
         }
+        UI_分数.gameObject.SetActive(true);
         // The value shown is the level passed in, not a running total.
         UI_分数.text = string.Format("level:{0}",Score);
         UI_分数.transform.DOPunchScale(Vector3.up * 1.2f, 0.2f);
