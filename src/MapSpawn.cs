@@ -226,8 +226,8 @@ public class MapSpawn : MonoBehaviour
         MudRoadMove.Add(GameCenter.instance.GetObject(MudRoad[1], MudRoadMove[MudRoadMove.Count-1].position+Vector3.right*14.3f, Quaternion.identity).transform);
     }
     void RemoveMud() {
-        // Only removed from the list; the object is not returned to the pool.
         if (MudRoadMove[0].position.x < -40) {
+            GameCenter.instance.PutObject(MudRoadMove[0].gameObject);
             MudRoadMove.RemoveAt(0);
         }
     }
