@@ -117,12 +117,12 @@ public class MapSpawn : MonoBehaviour
 
             if (GameCenter.instance.召唤器.noOver)
             {
-                int intValue = Random.Range(0, obstacle.Count);
+                int index = Random.Range(0, obstacle.Count);
 
                 if (UnityEngine.Random.Range(0,2)==1)
-                    ObstacleList.Add(GameCenter.instance.GetObject(obstacle[intValue].M_Gameobjct, new Vector3(-5.23f, -3.295f, -2.6f)+Vector3.right*6+ obstacle[intValue].SpawnOffset, Quaternion.identity).transform);
+                    ObstacleList.Add(GameCenter.instance.GetObject(obstacle[index].M_Gameobjct, new Vector3(-5.23f, -3.295f, -2.6f)+Vector3.right*6+ obstacle[index].SpawnOffset, Quaternion.identity).transform);
                 else
-                    ObstacleList.Add(GameCenter.instance.GetObject(obstacle[intValue].M_Gameobjct, new Vector3(-5.23f, -3.295f, -2.6f) +Vector3.right*6 +obstacle[intValue].SpawnOffset, Quaternion.identity).transform);
+                    ObstacleList.Add(GameCenter.instance.GetObject(obstacle[index].M_Gameobjct, new Vector3(-5.23f, -3.295f, -2.6f) +Vector3.right*6 +obstacle[index].SpawnOffset, Quaternion.identity).transform);
 
 
             }

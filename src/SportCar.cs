@@ -190,7 +190,7 @@ public class SportCar : ObjBase
                     //反射光线
                     break;
                 case 4:
-                    int Time = 0;
+                    int timer = 0;
                     // The int Random.Range excludes its upper bound, so this plays clip 1, 2 or 3.
                     MyAnimator.Play($"Beat_Back_{UnityEngine.Random.Range(1,4)}", 0, 0);
                     bool first = true;
@@ -201,9 +201,9 @@ public class SportCar : ObjBase
                         连招.Kill();
                     }
                     // The 0.3 s tween works as a timer. Its OnUpdate does the actual movement.
-                    连招 = (DOTween.To(() => { return Time; }, (int X) =>
+                    连招 = (DOTween.To(() => { return timer; }, (int X) =>
                     {
-                        X = Time;
+                        X = timer;
                     }, 1, 0.3f).OnUpdate(()=> {
                         // Each frame while more than 5 units from the monster, the car moves 20%
                         // of the way toward a point 4 up and 5 left of it.
