@@ -3,7 +3,7 @@ using Animancer;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Named clips and effects as jialu and the hit effects use them (jobs 18 and 19).</summary>
+/// <summary>Named clips and effects as jialu and the hit effects use them.</summary>
 public class ClipAndEffectTests : Play
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>GameCenter's services: pause, scenes, the pool, timed actions, hit-stop, counter (jobs 12 to 17).</summary>
+/// <summary>GameCenter's services: pause, scenes, the pool, timed actions, hit-stop, counter.</summary>
 public class GameCenterTests : Play
 {
     [Fact]

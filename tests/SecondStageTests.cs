@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The second stage: Player2 against the waves (jobs 5 to 9 and 11).</summary>
+/// <summary>The second stage: Player2 against the waves.</summary>
 public class SecondStageTests : Play
 {
     static 恶魔兽[] Enemies => Object.FindObjectsOfType<恶魔兽>();

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The first stage: the car on the song's beats (jobs 1 to 4 and 10).</summary>
+/// <summary>The first stage: the car on the song's beats.</summary>
 public class SongStageTests : Play
 {
     static obstacle[] Obstacles => Object.FindObjectsOfType<obstacle>();
